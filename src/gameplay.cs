@@ -31,6 +31,7 @@ public class gameplay : MonoBehaviour {
     public bool NextLevelRewardVideo;
     public GameObject CarControls;
     public Text TxtTimer;
+    public GameObject civilian;
     float myTimer = 300f;
     float newTimer = 1f;
     bool stoptimer;
@@ -292,6 +293,13 @@ public class gameplay : MonoBehaviour {
 		}
 		// Freezing all axes stops the parked car from moving after the level ends.
 		playerCars[inappurchase.count].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
+	}
+
+	IEnumerator EnableCivilian()
+	{
+		// The civilian comes out once the horn clip has played.
+		yield return new WaitForSeconds (otherClip.length);
+		civilian.SetActive(true);
 	}
 
 	private void MarkLevelCompleted()
