@@ -78,10 +78,11 @@ namespace MadLevelManager
 			MadLevelConfiguration configuration = new MadLevelConfiguration();
 			foreach (string[] fields in File.ReadAllLines(path).Select(line => line.Split(';')))
 			{
-				if (configuration.FindGroupByName(fields[2]) == null)
-					configuration.groups.Add(new Group { id = configuration.groups.Count, name = fields[2] });
+				Group group = configuration.FindGroupByName(fields[2]);
+				if (group == null)
+					configuration.groups.Add(group = new Group { id = configuration.groups.Count, name = fields[2] });
 				configuration.levels.Add(new Level {
-					name = fields[0], type = Enum.Parse<MadLevel.Type>(fields[1]), groupId = configuration.FindGroupByName(fields[2]).id,
+					name = fields[0], type = Enum.Parse<MadLevel.Type>(fields[1]), groupId = group.id,
 					order = configuration.levels.Count, sceneName = fields[3], arguments = fields[4], extensions = fields[5..] });
 			}
 			return configuration;
