@@ -141,11 +141,7 @@ namespace UnityEngine
 
 		public static int loadedLevel => Engine.BuildIndex(loadedLevelName);
 
-		public static void LoadLevel(string name)
-		{
-			Engine.BuildIndex(name);
-			Engine.pending = name;
-		}
+		public static void LoadLevel(string name) => Engine.pending = name;
 
 		public static void LoadLevel(int index) => LoadLevel(Engine.sceneNames[index]);
 
